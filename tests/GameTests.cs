@@ -55,12 +55,13 @@ namespace Tests
             info.EnvironmentVariables["TERM"] = "xterm";
             var game = Process.Start(info);
             game.StandardInput.AutoFlush = true;
-            new Thread(() =>
+            var reader = new Thread(() =>
             {
                 int c;
                 while ((c = game.StandardOutput.Read()) >= 0)
                     lock (output) output.Append((char)c);
-            }) { IsBackground = true }.Start();
+            }) { IsBackground = true };
+            reader.Start();
 
             // First game: roll once, then bank, answering one bank with a key other than N.
             string part;
@@ -78,8 +79,7 @@ namespace Tests
             Assert.Contains("Player Score: 0", part);
 
             game.StandardInput.Write('N');
-            Assert.True(game.WaitForExit(30000));
-            Thread.Sleep(500);
+            Assert.True(game.WaitForExit(30000) && reader.Join(30000));
             Assert.Contains("The Game Is Over. Close the window.", output.ToString());
             Assert.Equal(0, game.ExitCode);
         }
