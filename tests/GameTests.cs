@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Games.DiceLib;
+using GameLib;
 using Xunit;
 
 namespace Tests
@@ -82,6 +84,17 @@ namespace Tests
             Assert.True(game.WaitForExit(30000) && reader.Join(30000));
             Assert.Contains("The Game Is Over. Close the window.", output.ToString());
             Assert.Equal(0, game.ExitCode);
+        }
+
+        [Fact]
+        public void ComputerBanksOnReachingWinningScore()
+        {
+            var game = new Game();
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(Game).GetField("computerScore", flags).SetValue(game, 50);
+            typeof(Game).GetMethod("NextComputerTurn", flags).Invoke(game, null);
+            Assert.Equal(50, game.GetComputerScore());
+            Assert.Equal(0, ((Die)typeof(Game).GetField("computerDice", flags).GetValue(game)).GetNum());
         }
 
         [Fact]

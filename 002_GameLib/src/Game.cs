@@ -131,10 +131,10 @@ namespace GameLib
         {
             int num_points = 0;
             // && binds tighter than ||, so the computer rolls while its turn total is at most 20
-            // and the running sum stays within maxScore, or, once the player has reached maxScore,
-            // keeps rolling to catch up regardless of the 20 limit. A sum of exactly maxScore
-            // still rolls again; e.g. 40 + 8 = 48 rolls on, and 40 + 11 = 51 stops.
-            while(num_points <= 20 && computerScore + num_points <= maxScore || playerScore >= maxScore && computerScore + num_points <= maxScore)
+            // and the running sum stays below maxScore, or, once the player has reached maxScore,
+            // keeps rolling to catch up regardless of the 20 limit. A sum of maxScore or more
+            // banks; e.g. 40 + 8 = 48 rolls on, and 40 + 10 = 50 stops.
+            while(num_points <= 20 && computerScore + num_points < maxScore || playerScore >= maxScore && computerScore + num_points < maxScore)
             {
                 computerDice.Roll();
                 int num_dice = computerDice.GetNum();
